@@ -165,11 +165,11 @@ namespace UnityEngine
         public Vector2 linearVelocity;
         public float linearDamping;
 
-        public void AddForce(Vector2 force, ForceMode2D mode) =>
-            linearVelocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
+        /// <summary>The scripts push only by impulse, which on a mass of 1 adds the force to the velocity.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode) => linearVelocity += force;
     }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public static class Physics2D
     {
