@@ -54,14 +54,14 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             time += deltaTime;
-            List<MonoBehaviour> scripts = SceneObjects().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+            List<MonoBehaviour> scripts = SceneComponents<MonoBehaviour>();
             foreach (MonoBehaviour script in scripts.Where(s => !s.started))
             {
                 script.started = true;
                 Send(script, "Start");
             }
 
-            foreach (Rigidbody2D body in SceneObjects().SelectMany(g => g.components).OfType<Rigidbody2D>().ToList())
+            foreach (Rigidbody2D body in SceneComponents<Rigidbody2D>())
             {
                 body.transform.position += (Vector3)(body.linearVelocity * deltaTime);
                 body.linearVelocity *= 1f / (1f + deltaTime * body.linearDamping);
@@ -93,7 +93,7 @@ namespace UnityEngine
         /// <summary>Exit when two colliders part, then Enter on the first frame they overlap (one of them a trigger) and Stay after.</summary>
         private static void Triggers()
         {
-            List<Collider2D> colliders = SceneObjects().SelectMany(g => g.components).OfType<Collider2D>().ToList();
+            List<Collider2D> colliders = SceneComponents<Collider2D>();
             var overlapping = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -153,6 +153,8 @@ namespace UnityEngine
 
         /// <summary>The active objects of the scene, depth first.</summary>
         public static IEnumerable<GameObject> SceneObjects() => roots.ToList().SelectMany(Active);
+
+        internal static List<T> SceneComponents<T>() => SceneObjects().SelectMany(g => g.components).OfType<T>().ToList();
 
         private static IEnumerable<GameObject> Active(GameObject obj) => obj.activeSelf
             ? new[] { obj }.Concat(obj.transform.children.ToList().SelectMany(t => Active(t.gameObject)))

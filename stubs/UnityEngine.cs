@@ -43,7 +43,7 @@ namespace UnityEngine
         }
 
         public static T FindAnyObjectByType<T>() where T : Object =>
-            Engine.SceneObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            Engine.SceneComponents<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
