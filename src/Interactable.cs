@@ -51,9 +51,8 @@ public class Interactable : MonoBehaviour
 
             if (MobileInteractionHUD.Instance != null)
             {
-                // Hides the HUD button on any player exit, including a button shown by a different
-                // Interactable.
-                MobileInteractionHUD.Instance.HideActionButton();
+                // Drops this zone's button; the button of a zone the player is still inside stays.
+                MobileInteractionHUD.Instance.HideActionButton(Interact);
             }
         }
     }

@@ -61,8 +61,13 @@ public class InteractiveBarrel : MonoBehaviour
         // СЦЕНАРИЙ 2: В руках ЕСТЬ бутылка
         else
         {
-            // A charge is spent even when the bottle is already full, since the clamp below
-            // discards the excess.
+            // A full bottle takes nothing, so the barrel keeps its charge.
+            if (playerPockets.waterBottleCharges >= playerPockets.maxBottleCharges)
+            {
+                ShowThought("Бутылка уже полная.");
+                return;
+            }
+
             waterCharges--; // Уменьшаем заряд бочки
             playerPockets.waterBottleCharges += chargesGivenToBottle; // Заполняем бутылку
 

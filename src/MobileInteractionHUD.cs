@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -13,6 +14,8 @@ public class MobileInteractionHUD : MonoBehaviour
     public TMP_Text promptText;
 
     private System.Action onAction;
+    // The zones the player is inside, in the order they showed the button.
+    private readonly List<(System.Action callback, string prompt)> zones = new List<(System.Action callback, string prompt)>();
 
     private void Awake()
     {
@@ -28,15 +31,25 @@ public class MobileInteractionHUD : MonoBehaviour
 
     public void ShowActionButton(System.Action callback, string prompt)
     {
+        zones.Add((callback, prompt));
         onAction = callback;
         promptText.text = prompt;
         actionButton.SetActive(true);
     }
 
-    public void HideActionButton()
+    /// <summary>
+    /// Drops the callback of the zone the player left; the button goes back to the last zone still
+    /// occupied, or hides when there is none.
+    /// </summary>
+    public void HideActionButton(System.Action callback)
     {
+        zones.RemoveAll(zone => zone.callback == callback);
         onAction = null;
-        actionButton.SetActive(false);
+        actionButton.SetActive(zones.Count > 0);
+        if (zones.Count > 0)
+        {
+            (onAction, promptText.text) = zones[zones.Count - 1];
+        }
     }
 
     /// <summary>

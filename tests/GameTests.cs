@@ -98,22 +98,23 @@ public class GameTests
         Assert.Equal(100f, Get<PlayerSurvival>("Player").thirst);
         Assert.Equal(1, Get<InteractiveBarrel>("Barrel").waterCharges);
         Assert.Equal(2, Printed("[звук] Player_DrinkBarrel"));
+
+        Play("e", "e");
+        Assert.Equal("Ром в бочке закончилась. Здесь сухо.", Thought);
+        Assert.Equal(3, Printed("[звук] Player_DrinkBarrel"));
     }
 
     [Fact]
-    public void Barrel_WithTheBottle_FillsItUpToItsMaximum_ThenSaysItIsEmpty()
+    public void Barrel_WithTheBottle_FillsItUpToItsMaximum_ThenKeepsItsRum()
     {
         Play("go SupplyChest", "e", "go Barrel", "e");
         Assert.Equal(3, Pockets.waterBottleCharges);
         Play("e", "e");
         Assert.Equal(5, Pockets.waterBottleCharges);
-        Assert.Equal(0, Get<InteractiveBarrel>("Barrel").waterCharges);
-
-        Play("e");
-        Assert.Equal("Ром в бочке закончилась. Здесь сухо.", Thought);
-        Assert.Equal(5, Pockets.waterBottleCharges);
+        Assert.Equal(1, Get<InteractiveBarrel>("Barrel").waterCharges);
+        Assert.Equal("Бутылка уже полная.", Thought);
         Assert.Equal(30f, Get<PlayerSurvival>("Player").thirst);
-        Assert.Equal(3, Printed("[звук] Player_Bottle"));
+        Assert.Equal(2, Printed("[звук] Player_Bottle"));
     }
 
     [Fact]
