@@ -13,8 +13,7 @@ public class MobileInteractionHUD : MonoBehaviour
     public GameObject actionButton;
     public TMP_Text promptText;
 
-    private System.Action onAction;
-    // The zones the player is inside, in the order they showed the button.
+    // The zones the player is inside, in the order they showed the button; the last one's callback is kept.
     private readonly List<(System.Action callback, string prompt)> zones = new List<(System.Action callback, string prompt)>();
 
     private void Awake()
@@ -32,7 +31,6 @@ public class MobileInteractionHUD : MonoBehaviour
     public void ShowActionButton(System.Action callback, string prompt)
     {
         zones.Add((callback, prompt));
-        onAction = callback;
         promptText.text = prompt;
         actionButton.SetActive(true);
     }
@@ -44,11 +42,10 @@ public class MobileInteractionHUD : MonoBehaviour
     public void HideActionButton(System.Action callback)
     {
         zones.RemoveAll(zone => zone.callback == callback);
-        onAction = null;
         actionButton.SetActive(zones.Count > 0);
         if (zones.Count > 0)
         {
-            (onAction, promptText.text) = zones[zones.Count - 1];
+            promptText.text = zones[zones.Count - 1].prompt;
         }
     }
 
@@ -57,9 +54,9 @@ public class MobileInteractionHUD : MonoBehaviour
     /// </summary>
     public void OnActionButtonPressed()
     {
-        if (onAction != null)
+        if (zones.Count > 0)
         {
-            onAction();
+            zones[zones.Count - 1].callback();
         }
     }
 }
