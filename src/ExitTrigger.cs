@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
-using UnityEngine.InputSystem; // <-- Новый Input System
+using UnityEngine.InputSystem;
 
 /// <summary>
 /// Level exit: pressing E inside the trigger shows the victory text and loads the menu scene after
@@ -61,7 +61,6 @@ public class ExitTrigger : MonoBehaviour
 
     void Update()
     {
-        // Обновлено под Input System
         if (isPlayerInside && !isGameEnding && Keyboard.current != null && Keyboard.current.eKey.wasPressedThisFrame)
         {
             // isGameEnding is set inside the coroutine before its first yield, so it is already

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UnityEngine.InputSystem; // <-- Новый Input System
+using UnityEngine.InputSystem;
 
 /// <summary>
 /// Personal storage chest: E toggles the shared chest storage UI while the player stands in range.
@@ -15,7 +15,6 @@ public class HomeRespawnChest : MonoBehaviour
 
     void Update()
     {
-        // Обновлено под Input System
         if (playerInside)
         {
             if (Keyboard.current != null && Keyboard.current.eKey.wasPressedThisFrame)

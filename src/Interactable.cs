@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.InputSystem; // <-- Новый Input System
+using UnityEngine.InputSystem;
 
 /// <summary>
 /// Generic trigger zone that fires onInteract from the E key or from the mobile HUD action button.
@@ -18,7 +18,6 @@ public class Interactable : MonoBehaviour
 
     private void Update()
     {
-        // Обновлено под Input System
         if (isPlayerInside)
         {
             if (Keyboard.current != null && Keyboard.current.eKey.wasPressedThisFrame)

@@ -18,7 +18,7 @@ public class InteractiveBarrel : MonoBehaviour
 
     void Update()
     {
-        // Обработка взаимодействия через Input System (как в твоих других скриптах)
+        // Обработка взаимодействия через Input System
         if (playerInside && Keyboard.current != null && Keyboard.current.eKey.wasPressedThisFrame)
         {
             Interact();
@@ -50,7 +50,7 @@ public class InteractiveBarrel : MonoBehaviour
                 playerSurvival.thirst = Mathf.Min(100f, playerSurvival.thirst + thirstToRestoreDirectly);
             }
 
-            // ИСПОЛЬЗОВАНИЕ СПЕЦИАЛИЗИРОВАННОГО ЗВУКА ПИТЬЯ ИЗ БАРРЕЛЯ
+            // Звук питья из бочки
             if (AudioManager.Instance != null)
             {
                 AudioManager.Instance.PlaySoundAtPosition(SoundID.Player_DrinkBarrel, transform.position);
@@ -71,13 +71,13 @@ public class InteractiveBarrel : MonoBehaviour
             waterCharges--; // Уменьшаем заряд бочки
             playerPockets.waterBottleCharges += chargesGivenToBottle; // Заполняем бутылку
 
-            // Ограничиваем максимум бутылки (берем из твоего PocketLightSystem)
+            // Ограничиваем максимум бутылки
             if (playerPockets.waterBottleCharges > playerPockets.maxBottleCharges)
             {
                 playerPockets.waterBottleCharges = playerPockets.maxBottleCharges;
             }
 
-            // ИСПОЛЬЗОВАНИЕ НУЖНОГО GENERAL-ЗВУКА НАПОЛНЕНИЯ БУТЫЛКИ 
+            // Звук наполнения бутылки
             if (AudioManager.Instance != null)
             {
                 AudioManager.Instance.PlaySoundAtPosition(SoundID.Player_Bottle, transform.position);

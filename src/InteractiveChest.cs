@@ -1,5 +1,5 @@
 using UnityEngine;
-using UnityEngine.InputSystem; // <-- Новый Input System
+using UnityEngine.InputSystem;
 
 /// <summary>
 /// One-shot supply chest: the first open hands out matches and items and swaps to the opened
@@ -35,7 +35,6 @@ public class InteractiveChest : MonoBehaviour
 
     void Update()
     {
-        // Обновлено под Input System
         if (playerInside && !isOpened)
         {
             if (Keyboard.current != null && Keyboard.current.eKey.wasPressedThisFrame)

@@ -13,7 +13,6 @@ public class InteractiveDoor : MonoBehaviour
         {
             isLocked = false;
             
-            // --- Используем AudioManager для взаимодействий ---
             if (AudioManager.Instance != null)
             {
                 AudioManager.Instance.PlaySoundAtPosition(SoundID.Door_Unlock, transform.position);

@@ -15,7 +15,7 @@ public class PickupNotificationManager : MonoBehaviour
 
     [Header("Универсальный Звук Лута")]
     [Tooltip("Закинь сюда один общий звук подбора для ВСЕХ предметов")]
-    [SerializeField] private AudioClip universalPickupSound; // <-- ТОЛЬКО ОДНА ПЕРЕМЕННАЯ
+    [SerializeField] private AudioClip universalPickupSound;
 
     private void Awake()
     {
@@ -42,7 +42,7 @@ public class PickupNotificationManager : MonoBehaviour
             AudioSource.PlayClipAtPoint(universalPickupSound, Camera.main.transform.position, 0.7f);
         }
 
-        // ПРОПИСАНА ИНТЕГРАЦИЯ СТАКАНИЯ:
+        // Стакание с уже показанным уведомлением:
         foreach (Transform child in notificationContainer)
         {
             NotificationItem existingNotification = child.GetComponent<NotificationItem>();
