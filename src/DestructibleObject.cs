@@ -162,7 +162,7 @@ public class DestructibleObject : MonoBehaviour
             pickup.amount = count;
             pickup.UpdateVisuals(); // Сразу ставим картинку выпавшего предмета
             
-            // Лут не подбирается 1 секунду, чтобы не вшоркнуть себе предмет ногой в воздухе
+            // Лут не подбирается 1.2 секунды, чтобы не вшоркнуть себе предмет ногой в воздухе
             pickup.SetPickupCooldown(1.2f);
         }
 

@@ -62,7 +62,7 @@ public class ItemPickup : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // Как только игрок вошел в зону, игнорируем физические колизии 
+        // Как только игрок вошел в зону, игнорируем физические коллизии 
         // твердого компонента (ItemCollider), чтобы игрок проходил сквозь предмет
         if (collision.CompareTag("Player"))
         {
@@ -82,7 +82,7 @@ public class ItemPickup : MonoBehaviour
 
     private void OnTriggerStay2D(Collider2D collision)
     {
-        // ОтслЕживаем постоянное нахождение игрока в зоне, чтобы подобрать 
+        // Отслеживаем постоянное нахождение игрока в зоне, чтобы подобрать 
         // сразу же после истечения кулдауна (если он наступил на проставленный лут)
         CheckPickup(collision);
     }
