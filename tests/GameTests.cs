@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The game's jobs and the rules they rest on, played through the start's scene on the stand-in's
+/// What the game does and the rules it rests on, played through the start's scene on the stand-in's
 /// frame loop; what was printed stands for what was heard.
 /// </summary>
 public class GameTests
