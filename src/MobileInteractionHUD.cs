@@ -13,7 +13,7 @@ public class MobileInteractionHUD : MonoBehaviour
     public GameObject actionButton;
     public TMP_Text promptText;
 
-    // The zones the player is inside, in the order they showed the button; the last one's callback is kept.
+    // The zones the player is inside, in the order they showed the button; the tap calls the last one.
     private readonly List<(System.Action callback, string prompt)> zones = new List<(System.Action callback, string prompt)>();
 
     private void Awake()
